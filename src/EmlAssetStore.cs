@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.ExceptionServices;
+
+namespace CalviNix
+{
+	internal class EMLAssetStore : AssetStoreBase
+	{
+		/// <summary>
+		/// Adds an EML folder for every subdirectory, depth first. A folder with no content and no
+		/// surviving subfolders is removed after its children are processed, so empty chains
+		/// collapse bottom-up.
+		/// </summary>
+		protected void PopulateEMLFolders(String folderDiskPath, AssetFolderBase parentFolderArg, IProgressPresenter progressPresenter, ICancelable cancelable)
+		{
+			try
+			{
+				progressPresenter.CurrentProgressLabel = folderDiskPath;
+
+				List<String> folderPaths = new List<String>(Directory.EnumerateDirectories(folderDiskPath));
+
+				foreach (String folderName in folderPaths)
+				{
+					if(cancelable.Cancel())
+						break;
+
+					EMLAssetFolder pEMLFolder = new EMLAssetFolder(folderName, this, parentFolderArg);
+
+					pEMLFolder.PrepareContent();
+
+					PopulateEMLFolders(folderName, pEMLFolder, progressPresenter, cancelable);
+
+					if(pEMLFolder.ContentCount == 0 && pEMLFolder.GetSubFolders().Count == 0)
+					{
+						parentFolderArg.DeleteAssetFolder(pEMLFolder);
+					}
+				}
+			}
+			catch(Exception)
+			{
+			}
+		}
+
+		public override OperationResultCode OpenStore(IProgressPresenter progressPresenter, ICancelable cancelable, bool create, ILogger logger)
+		{
+			//CREATE DUMMY MAIN FOLDER OR STORE ROOT
+			EMLAssetFolder storeRootFolder = new EMLAssetFolder(null, this, null);
+
+			//CREATE ROOT FOLDER FOR ASSETS
+			EMLAssetFolder mainFolder = new EMLAssetFolder(_storeRootDiskPath, this, storeRootFolder);
+
+			mainFolder.PrepareContent();
+
+			//SAVE STORE ROOT FOLDER
+			_storeRootAssetFolder = storeRootFolder;
+
+			PopulateEMLFolders(_storeRootDiskPath, mainFolder, progressPresenter, cancelable);
+
+			// An empty store leaves only the dummy root.
+			if(mainFolder.ContentCount == 0 && mainFolder.GetSubFolders().Count == 0)
+			{
+				storeRootFolder.DeleteAssetFolder(mainFolder);
+			}
+
+			return cancelable.Cancel() ? OperationResultCode.Canceled : OperationResultCode.Completed;
+		}
+
+		public override IAssetFolder GetDefaultFolder(AssetFolderType folderType)
+		{
+			AssetFolderBase retVal = null;
+
+			// Only the email type has a default, and it is the dummy root, not the main folder.
+			if(AssetFolderType.kAssetFolderTypeEmail == folderType)
+			{
+				retVal = _storeRootAssetFolder;
+			}
+
+			return retVal;
+		}
+
+		[HandleProcessCorruptedStateExceptions]
+		protected override void Dispose(bool disposing)
+		{
+			try
+			{
+			}
+			finally
+			{
+				//BASE DISPOSE
+				base.Dispose(disposing);
+			}
+		}
+	}
+}

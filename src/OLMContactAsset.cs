@@ -1,0 +1,87 @@
+using System.Runtime.InteropServices;
+using System.Runtime.ExceptionServices;
+
+namespace CalviNix
+{
+    //-------------------------------------
+    //-------------------------------------
+    //OLMContactAsset class
+    // 08/31/2022
+    //-------------------------------------
+    //-------------------------------------
+    /// <summary>
+    /// The internal OLM contact asset
+    /// </summary>
+    internal class OLMContactAsset : ContactAssetBase
+    {
+
+        //OLM Contact instance pointer
+        unsafe protected OLMContact* _contactImpP;
+
+        //OLM file proxy pointer - pointer to the host file instance that this message is in.
+        unsafe protected OLMFileProxy* _olmFileProxyP;
+
+
+        //Dispose "exclusive" resources
+        private unsafe void DisposeExclusives()
+        {
+            //delete my contact impl instance
+            OLMContact* p = _contactImpP; ;
+            if (p != null)
+            {
+                OLMContact* olmContactP = p;
+                // The contact's own cleanup runs before its memory is released, so
+                // olm_delete_contact never receives a freed pointer.
+                Module1.olm_delete_contact(olmContactP);
+                Module1.delete((void*)olmContactP);
+            }
+            // Nulled so a second Dispose finds nothing to release and the contact is never freed
+            // twice.
+            _contactImpP = null;
+            _details = null;
+        }
+
+
+        //ConvertToVCF
+        [return: MarshalAs(UnmanagedType.U1)]
+        public override unsafe bool ConvertToVCF(NativeByteStream* mboxStream)
+        {
+            bool bRet = false;
+
+            return bRet;
+        }
+
+
+        /// <summary>
+        /// Dispose
+        /// </summary>
+        /// <param name="bDisposing">True if being disposed, else finalizing</param>
+        [HandleProcessCorruptedStateExceptions]
+        override protected void Dispose([MarshalAs(UnmanagedType.U1)] bool bDisposing)
+        {
+            // Only an explicit Dispose frees the native contact; the finalizer path goes straight
+            // to the base and leaves the pointer as it is.
+            if (bDisposing)
+            {
+                try
+                {
+                    // The finally still runs base cleanup if releasing the native contact throws.
+                    DisposeExclusives();                
+                }
+                finally
+                {
+                    //release base class
+                    base.Dispose(true);
+                }
+            }
+            else
+            {
+                //call base cleanup
+                base.Dispose(false);
+            }
+        }
+
+
+
+    }//class OLMContactAsset
+}

@@ -1,0 +1,73 @@
+using System.Runtime.InteropServices;
+using System.Runtime.ExceptionServices;
+
+namespace CalviNix
+{
+    //OLMContactsFolder
+    //19/09/2022
+    internal class OLMContactsFolder : OLMAssetFolder
+    {
+        unsafe private OLMContactsFolderData* _dataP;
+        unsafe private pugi.xml_document* _contactsXMLDocumentP;
+
+
+        //Dispose everything
+        //19/09/2022
+        unsafe private void DisposeAll()
+        {
+            //delete the XML doc
+            pugi.xml_document* xdP = _contactsXMLDocumentP;
+            if (xdP != null)
+            {
+                // The document's destructor runs first, releasing what the document allocated, and
+                // only then is the object's own memory freed.
+                Module1.pugi_xml_document___pugi_xml_document(xdP);
+                Module1.delete((void*)xdP);
+            }
+            _contactsXMLDocumentP = null;
+            
+            //finally delete container data
+            Module1.delete(_dataP);
+            // Nulled so a repeated Dispose does not hand the freed pointer to delete again.
+            _dataP = null;
+        }
+
+
+        //Prepare content
+        //19/09/2022
+        public override void PrepareContent()
+        {
+        }
+
+
+        /// <summary>
+        /// Dispose
+        /// </summary>
+        /// <param name="bDisposing">True if being disposed, else finalizing</param>
+        [HandleProcessCorruptedStateExceptions]
+        override protected void Dispose([MarshalAs(UnmanagedType.U1)] bool bDisposing)
+        {
+            if (bDisposing)
+            {
+                try
+                {
+                    // Native data goes first; the finally then lets the base release subfolders
+                    // even if this throws.
+                    DisposeAll();
+                }
+                finally
+                {
+                    //release base class
+                    base.Dispose(true);
+                }
+            }
+            else
+            {
+                //call base cleanup
+                base.Dispose(false);
+            }
+        }
+
+
+    }//class OLMContactsFolder
+}

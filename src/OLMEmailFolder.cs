@@ -1,0 +1,52 @@
+using CalviNix;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+using System.Runtime.Versioning;
+using System.Security.Permissions;
+
+[assembly: AssemblyVersion("1.0.5010.32451")]
+namespace CalviNix
+{
+    internal class OLMEmailFolder : OLMAssetFolder
+    {
+         unsafe OLMEmailFolderData* _dataP;
+
+        private unsafe void ReleaseData()
+        {
+            NativeModule.delete((void*) this._dataP);
+            // Cleared after deletion so a repeated release hands null to delete rather than
+            // freeing the same block twice.
+            this._dataP = (OLMEmailFolderData*) null;
+        }
+
+        [HandleProcessCorruptedStateExceptions]
+        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool c)
+        {
+            // Native data is released only on explicit disposal; the base still runs when
+            // ReleaseData throws, because its call sits in finally.
+            if (c)
+            {
+                try
+                {
+                    this.ReleaseData();
+                    return;
+                }
+                finally
+                {
+                    base.Dispose(true);
+                }
+            }
+            base.Dispose(false);
+        }
+
+        /// <summary>
+        /// Content here means the subfolders only; nothing else is loaded at this level.
+        /// </summary>
+        public override void PrepareContent()
+        {
+            this.PrepareSubFolders();
+        }
+    }
+}

@@ -1,0 +1,162 @@
+using CalviNix;
+using Microsoft.VisualC;
+using std;
+using System.Runtime.CompilerServices;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+using System.Runtime.Versioning;
+using System.Security.Permissions;
+
+namespace std
+{
+  [StructLayout(LayoutKind.Sequential, Size = 32), NativeCppClass, MiscellaneousBits(64), DebugInfoInPDB]
+  internal struct NativeBuffer
+  {
+    private long _value;
+
+    [SpecialName]
+    public static unsafe void CopyFrom(NativeBuffer* c, NativeBuffer* s)
+    {
+      NativeModule.CopyContainer((NativeContainer*) c, (NativeContainer*) s);
+    }
+
+    [SpecialName]
+    public static unsafe void Destroy(NativeBuffer* c)
+    {
+      NativeModule.DestroyContainer((NativeContainer*) c);
+    }
+  }
+
+  [DebugInfoInPDB, MiscellaneousBits(64), NativeCppClass]
+  internal struct NativeRecord
+  {
+    [SpecialName]
+    public static unsafe void CopyRecord(NativeRecord* c, NativeRecord* s)
+    {
+    }
+  }
+
+  [MiscellaneousBits(64), DebugInfoInPDB, NativeCppClass]
+  internal struct NativeSlot
+  {
+    [SpecialName]
+    public static unsafe void CopySlot(NativeSlot* c, NativeSlot* s)
+    {
+    }
+  }
+
+  [MiscellaneousBits(64), NativeCppClass, DebugInfoInPDB]
+  internal struct NativeValue
+  {
+    [SpecialName]
+    public static unsafe void CopyValue(NativeValue* c, NativeValue* s)
+    {
+    }
+  }
+}
+
+namespace CalviNix
+{
+  internal partial class PSTMAPIAssetFolder : AssetFolderBase
+  {
+    protected unsafe IMAPIFolder* _mapiFolderP;
+    protected unsafe IMAPISession* _mapiSessionP;
+
+    /// <summary>
+    /// Both MAPI pointers are stored as given; this folder neither checks them for null nor adds
+    /// references to them.
+    /// </summary>
+    public unsafe PSTMAPIAssetFolder(IMAPISession* mapiSession, IMAPIFolder* mapiFolder, string folderName, AssetFolderType folderType, IAssetStore ownerStore, AssetFolderBase parentFolder)
+      : base(0, folderName, (string) null, ownerStore, parentFolder)
+    {
+      // The flag stays false if an assignment throws, so the finally disposes the partly built
+      // base before the exception leaves the constructor.
+      bool flag = false;
+      try
+      {
+        this._folderType = folderType;
+        this._mapiFolderP = mapiFolder;
+        this._mapiSessionP = mapiSession;
+        flag = true;
+      }
+      finally
+      {
+        if (!flag)
+          base.Dispose(true);
+      }
+    }
+
+    /// <summary>
+    /// Returns the stored count unchanged; nothing here recounts the MAPI folder.
+    /// </summary>
+    public override long QueryTotalAssetUnits() => this._contentCount;
+
+    /// <summary>
+    /// Always null, so callers must treat this folder as yielding no query results.
+    /// </summary>
+    public override IAssetQueryResult QueryAsset() => (IAssetQueryResult) null;
+
+    public override void ResetQuery()
+    {
+    }
+
+    [HandleProcessCorruptedStateExceptions]
+    protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool c)
+    {
+      // On explicit disposal the folder is released first and the base dispose always follows,
+      // even if ReleaseFolder throws.
+      if (c)
+      {
+        try
+        {
+          this.ReleaseFolder();
+          return;
+        }
+        finally
+        {
+          base.Dispose(true);
+        }
+      }
+      base.Dispose(false);
+    }
+
+    public override void PrepareContent()
+    {
+    }
+  }
+
+  internal class PSTMAPIAssetFolderMutable : PSTMAPIAssetFolder
+  {
+    public unsafe PSTMAPIAssetFolderMutable(
+      IMAPISession* mapiSession,
+      IMAPIFolder* mapiFolder,
+      string folderName,
+      AssetFolderType folderType,
+      IAssetStore ownerStore,
+      AssetFolderBase parentFolder)
+      : base(mapiSession, mapiFolder, folderName, folderType, ownerStore, parentFolder)
+    {
+    }
+
+    /// <summary>
+    /// Adds no cleanup of its own; explicit disposal goes straight to the base, which still
+    /// releases the MAPI folder.
+    /// </summary>
+    [HandleProcessCorruptedStateExceptions]
+    protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool c)
+    {
+      if (c)
+      {
+        try
+        {
+          return;
+        }
+        finally
+        {
+          base.Dispose(true);
+        }
+      }
+      base.Dispose(false);
+    }
+  }
+}
