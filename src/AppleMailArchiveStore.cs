@@ -7,6 +7,10 @@ namespace CalviNix
 {
 	internal class AppleMailArchiveStore : AssetStoreBase
 	{
+		public AppleMailArchiveStore(string storeDiskPath, string storeName) : base(storeDiskPath, storeName)
+		{
+		}
+
 		/// <summary>
 		/// Recursively adds a folder for each subdirectory of folderDiskPath under parentFolderArg.
 		/// Any exception silently ends this level; folders already added stay in the tree.

@@ -22,6 +22,27 @@ namespace CalviNix
 
 
 
+        //Construct with disk folder
+        //12/14/2026
+        public AppleMailAssetFolderV1(int contentCount, string folderName, string folderDiskPath, IAssetStore ownerStore, AssetFolderBase parentFolder) : base(contentCount, folderName, folderDiskPath, ownerStore, parentFolder)
+        {
+            bool bCanFinalize = false;
+
+            try
+            {
+                //Set is as "email/message" type
+                _folderType = AssetFolderType.kAssetFolderTypeEmail;
+                bCanFinalize = true;
+            }
+            finally
+            {
+                if (!bCanFinalize)
+                    base.Dispose(true);
+            }
+        }
+
+
+
         //Enter tree until we find the 'Messages' folder 
         //08/23/2022
         protected void PenetrateToMessageFolder(string rootFolderDiskPath, List<string> retPaths)

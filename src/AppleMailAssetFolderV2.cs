@@ -8,6 +8,12 @@ namespace CalviNix
     //08/24/2022
     internal class AppleMailAssetFolderV2 : AppleMailAssetFolderV1
     {
+        //Construct with disk folder
+        //12/14/2026
+        public AppleMailAssetFolderV2(int contentCount, string folderName, string folderDiskPath, IAssetStore ownerStore, AssetFolderBase parentFolder) : base(contentCount, folderName, folderDiskPath, ownerStore, parentFolder)
+        {
+        }
+
 
         //Dispose everything
         //08/24/2022

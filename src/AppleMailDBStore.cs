@@ -7,6 +7,10 @@ namespace CalviNix
 {
 	internal class AppleMailDBStore : AssetStoreBase
 	{
+		public AppleMailDBStore(string storeDiskPath, string storeName) : base(storeDiskPath, storeName)
+		{
+		}
+
 		/// <summary>
 		/// A V1 store has a "Mailboxes" directory directly under the given path.
 		/// </summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Chilkat;
 using std;
 using System.Runtime.InteropServices;
@@ -31,6 +32,47 @@ namespace CalviNix
         private void ReleaseResources()
         {
             this._details = null;
+        }
+
+        /// <summary>
+        /// Fills Details with the decoded subject, and IsRead when the Status header holds an R.
+        /// Nothing is filled when no email is loaded.
+        /// </summary>
+        protected unsafe void ReadEmailDetails(CkEmail * emailP)
+        {
+            if (emailP == null)
+                return;
+            this._details = emailP->subject();
+            string status = emailP->getHeaderField("Status");
+            this._isRead = status != null && status.IndexOf('R') >= 0;
+        }
+
+        /// <summary>
+        /// Sets the email's class, subject, sender, To display, date, plain text body and read flag
+        /// on the MAPI message and saves it. False when no email is loaded or MAPI refuses a call.
+        /// </summary>
+        protected unsafe bool ConvertEmailToMAPIMessage(CkEmail * emailP, IMessage * messageP)
+        {
+            if (emailP == null)
+                return false;
+
+            //To display: the names, or the address where a mailbox has no name
+            List<string> toNames = new List<string>();
+            for (int i = 0; i < emailP->numTo(); i++)
+            {
+                string toName = emailP->getToName(i);
+                toNames.Add(string.IsNullOrEmpty(toName) ? emailP->getToAddr(i) : toName);
+            }
+
+            return messageP->SetProp(MAPIGlobals.PR_MESSAGE_CLASS, "IPM.Note") == MAPIGlobals.S_OK
+                && messageP->SetProp(MAPIGlobals.PR_SUBJECT, emailP->subject()) == MAPIGlobals.S_OK
+                && messageP->SetProp(MAPIGlobals.PR_SENDER_NAME, emailP->fromName()) == MAPIGlobals.S_OK
+                && messageP->SetProp(MAPIGlobals.PR_SENDER_EMAIL_ADDRESS, emailP->fromAddress()) == MAPIGlobals.S_OK
+                && messageP->SetProp(MAPIGlobals.PR_DISPLAY_TO, string.Join("; ", toNames)) == MAPIGlobals.S_OK
+                && messageP->SetProp(MAPIGlobals.PR_CLIENT_SUBMIT_TIME, emailP->emailDate()) == MAPIGlobals.S_OK
+                && messageP->SetProp(MAPIGlobals.PR_BODY, emailP->body()) == MAPIGlobals.S_OK
+                && messageP->SetProp(MAPIGlobals.PR_MESSAGE_FLAGS, this._isRead ? MAPIGlobals.MSGFLAG_READ : 0) == MAPIGlobals.S_OK
+                && messageP->SaveChanges() == MAPIGlobals.S_OK;
         }
 
         virtual public string Details

@@ -7,6 +7,10 @@ namespace CalviNix
 {
 	internal class EMLAssetStore : AssetStoreBase
 	{
+		public EMLAssetStore(string storeDiskPath, string storeName) : base(storeDiskPath, storeName)
+		{
+		}
+
 		/// <summary>
 		/// Adds an EML folder for every subdirectory, depth first. A folder with no content and no
 		/// surviving subfolders is removed after its children are processed, so empty chains

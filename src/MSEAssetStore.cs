@@ -8,6 +8,10 @@ namespace CalviNix
 {
 	internal class MSEAssetStore : AssetStoreBase
 	{
+		public MSEAssetStore(string storeDiskPath, string storeName) : base(storeDiskPath, storeName)
+		{
+		}
+
 		/// <summary>
 		/// Every subdirectory becomes a folder with its content prepared, recursing depth first.
 		/// Empty folders are kept. An exception silently ends the current level.

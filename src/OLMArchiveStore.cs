@@ -55,6 +55,85 @@ namespace CalviNix
 
 
 
+        //Add the mail, contacts and calendar folders of an account or of Local
+        //12/14/2026
+        unsafe private void PopulateOLMFolders(OLMArchiveEntry* containerEntryP, OLMAssetFolder parentFolder, IProgressPresenter progressPresenter, ICancelable cancelable)
+        {
+            progressPresenter.CurrentProgressLabel = parentFolder.FullFolderPath;
+
+            int count = Module1.olm_entry_child_count(containerEntryP);
+            for (int a = 0; a < count; a++)
+            {
+                if (cancelable.Cancel())
+                    break;
+
+                OLMArchiveEntry* entryP = Module1.olm_entry_child(containerEntryP, a);
+                string entryName = Module1.olm_entry_name(entryP);
+                if (entryName == "com.microsoft.__Messages")
+                {
+                    //one email folder for each mail folder, its subfolders prepared with it
+                    int mailCount = Module1.olm_entry_child_count(entryP);
+                    for (int b = 0; b < mailCount; b++)
+                    {
+                        OLMArchiveEntry* mailEntryP = Module1.olm_entry_child(entryP, b);
+                        OLMEmailFolder emailFolder = new OLMEmailFolder(mailEntryP, this, parentFolder, Module1.olm_entry_name(mailEntryP), 0, AssetFolderType.kAssetFolderTypeEmail);
+                        emailFolder.PrepareContent();
+                    }
+                }
+                else if (Module1.olm_entry_has_file(entryP, "Contacts.xml"))
+                {
+                    new OLMContactsFolder(entryP, this, parentFolder, entryName, 0, AssetFolderType.kAssetFolderTypeContacts);
+                }
+                else if (Module1.olm_entry_has_file(entryP, "Calendar.xml"))
+                {
+                    new OLMCalendarFolder(entryP, this, parentFolder, entryName, 0, AssetFolderType.kAssetFolderTypeCalendar);
+                }
+            }
+        }
+
+
+
+        //Open the archive: a root folder, under it a folder for each account and one for Local
+        //12/14/2026
+        public override unsafe OperationResultCode OpenStore(IProgressPresenter progressPresenter, ICancelable cancelable, [MarshalAs(UnmanagedType.U1)] bool create, ILogger logger)
+        {
+            _olmFileProxyP = Module1.olm_open_assets_file(_storeRootDiskPath);
+            if (_olmFileProxyP == null)
+            {
+                logger.WriteLog("Following path is not a valid OLM archive:\r\n" + _storeRootDiskPath, true, false);
+                return OperationResultCode.Failed;
+            }
+
+            _rootOLMArchiveEntryP = Module1.olm_archive_read(_olmFileProxyP);
+
+            //SAVE STORE ROOT FOLDER
+            OLMAssetFolder rootFolder = new OLMAssetFolder(_rootOLMArchiveEntryP, this, null, null, 0, AssetFolderType.kAssetFolderTypeAssets);
+            _storeRootAssetFolder = rootFolder;
+
+            OLMArchiveEntry* accountsP = Module1.olm_entry_find_child(_rootOLMArchiveEntryP, "Accounts");
+            int accountCount = (accountsP != null) ? Module1.olm_entry_child_count(accountsP) : 0;
+            for (int a = 0; a < accountCount; a++)
+            {
+                if (cancelable.Cancel())
+                    break;
+
+                OLMArchiveEntry* accountP = Module1.olm_entry_child(accountsP, a);
+                OLMAssetFolder accountFolder = new OLMAssetFolder(accountP, this, rootFolder, Module1.olm_entry_name(accountP), 0, AssetFolderType.kAssetFolderTypeAssets);
+                PopulateOLMFolders(accountP, accountFolder, progressPresenter, cancelable);
+            }
+
+            OLMArchiveEntry* localP = Module1.olm_entry_find_child(_rootOLMArchiveEntryP, "Local");
+            if (localP != null && !cancelable.Cancel())
+            {
+                OLMAssetFolder localFolder = new OLMAssetFolder(localP, this, rootFolder, "Local", 0, AssetFolderType.kAssetFolderTypeAssets);
+                PopulateOLMFolders(localP, localFolder, progressPresenter, cancelable);
+            }
+
+            return cancelable.Cancel() ? OperationResultCode.Canceled : OperationResultCode.Completed;
+        }
+
+
+
         //Get the default folder of the specified type.
         //0819/2022
         public override IAssetFolder GetDefaultFolder(AssetFolderType folderType)

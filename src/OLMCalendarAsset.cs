@@ -29,6 +29,15 @@ namespace CalviNix
             this._details = null;
         }
 
+        /// <summary>
+        /// Nothing fills this asset's native data yet.
+        /// </summary>
+        [return: MarshalAs(UnmanagedType.U1)]
+        public override unsafe bool ConvertToMAPIMessage(IMessage * message, IMAPISession * session)
+        {
+            return false;
+        }
+
         [return: MarshalAs(UnmanagedType.U1)]
         public override unsafe bool ConvertToICS(NativeByteStream * icsStream)
         {

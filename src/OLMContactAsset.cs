@@ -42,6 +42,14 @@ namespace CalviNix
         }
 
 
+        //ConvertToMAPIMessage: nothing fills this asset's native data yet
+        [return: MarshalAs(UnmanagedType.U1)]
+        public override unsafe bool ConvertToMAPIMessage(IMessage* message, IMAPISession* session)
+        {
+            return false;
+        }
+
+
         //ConvertToVCF
         [return: MarshalAs(UnmanagedType.U1)]
         public override unsafe bool ConvertToVCF(NativeByteStream* mboxStream)

@@ -11,6 +11,13 @@ namespace CalviNix
         unsafe private pugi.xml_document* _contactsXMLDocumentP;
 
 
+        //Construct over an archive entry
+        //12/14/2026
+        unsafe public OLMContactsFolder(OLMArchiveEntry* archiveEntry, OLMArchiveStore ownerStore, OLMAssetFolder parentFolder, string overrideName, long contentCount, AssetFolderType folderType) : base(archiveEntry, ownerStore, parentFolder, overrideName, contentCount, folderType)
+        {
+        }
+
+
         //Dispose everything
         //19/09/2022
         unsafe private void DisposeAll()

@@ -41,6 +41,14 @@ namespace CalviNix
         }
 
 
+        //ConvertToMAPIMessage: nothing fills this asset's native data yet
+        [return: MarshalAs(UnmanagedType.U1)]
+        public override unsafe bool ConvertToMAPIMessage(IMessage* message, IMAPISession* session)
+        {
+            return false;
+        }
+
+
         //ConvertToMBOX
         [return: MarshalAs(UnmanagedType.U1)]
         public override unsafe bool ConvertToMBOX(NativeByteStream* mboxStream)

@@ -13,6 +13,27 @@ namespace CalviNix
     {
          unsafe OLMEmailFolderData* _dataP;
 
+        public unsafe OLMEmailFolder(OLMArchiveEntry* archiveEntry, OLMArchiveStore ownerStore, OLMAssetFolder parentFolder, string overrideName, long contentCount, AssetFolderType folderType)
+          : base(archiveEntry, ownerStore, parentFolder, overrideName, contentCount, folderType)
+        {
+        }
+
+        /// <summary>
+        /// An email folder for each child directory of this folder's entry but the attachments
+        /// directory, each prepared in turn.
+        /// </summary>
+        private unsafe void PrepareSubFolders()
+        {
+            int count = NativeModule.olm_entry_child_count(this._olmArchiveEntryP);
+            for (int index = 0; index < count; ++index)
+            {
+                OLMArchiveEntry* entryP = NativeModule.olm_entry_child(this._olmArchiveEntryP, index);
+                string entryName = NativeModule.olm_entry_name(entryP);
+                if (entryName != "com.microsoft.__Attachments")
+                    new OLMEmailFolder(entryP, (OLMArchiveStore) this._ownerStore, this, entryName, 0L, AssetFolderType.kAssetFolderTypeEmail).PrepareContent();
+            }
+        }
+
         private unsafe void ReleaseData()
         {
             NativeModule.delete((void*) this._dataP);
