@@ -18,6 +18,7 @@ namespace CalviNix
         public const int S_OK = 0;
         public const int MAPI_E_NOT_FOUND = unchecked((int)0x8004010F);
         public const int MAPI_E_NOT_INITIALIZED = unchecked((int)0x80040605);
+        public const int MAPI_E_CALL_FAILED = unchecked((int)0x80004005);
 
         //Property tags (strings as PT_UNICODE)
         public const uint PR_MESSAGE_CLASS = 0x001A001F;
@@ -66,9 +67,17 @@ namespace CalviNix
             if (!create && !File.Exists(pstFilePath))
                 return MAPIGlobals.MAPI_E_NOT_FOUND;
 
-            FileStream pstFile = new FileStream(pstFilePath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Read);
-            *msgStoreP = NativeModule.New<IMsgStore>(new MAPIStore { PSTFile = pstFile });
-            return MAPIGlobals.S_OK;
+            // MAPI answers with a result code, never an exception: a file that can't be opened fails the call.
+            try
+            {
+                FileStream pstFile = new FileStream(pstFilePath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Read);
+                *msgStoreP = NativeModule.New<IMsgStore>(new MAPIStore { PSTFile = pstFile });
+                return MAPIGlobals.S_OK;
+            }
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+            {
+                return MAPIGlobals.MAPI_E_CALL_FAILED;
+            }
         }
 
         public uint Release()
