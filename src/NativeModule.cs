@@ -76,6 +76,12 @@ namespace CalviNix
             public List<string> FileNames = new List<string>();
         }
 
+        //The directory that an entry holds
+        unsafe private static OLMArchiveDirectory DirectoryOf(OLMArchiveEntry* entryP)
+        {
+            return (OLMArchiveDirectory)Get(entryP->_handle);
+        }
+
         //Open an OLM file, a ZIP archive; null when the file is missing or is no ZIP
         unsafe internal static OLMFileProxy* olm_open_assets_file(string olmFilePath)
         {
@@ -117,13 +123,13 @@ namespace CalviNix
                         OLMArchiveDirectory child = new OLMArchiveDirectory();
                         child.Name = names[a];
                         childP = New<OLMArchiveEntry>(child);
-                        ((OLMArchiveDirectory)Get(entryP->_handle)).Children.Add((IntPtr)childP);
+                        DirectoryOf(entryP).Children.Add((IntPtr)childP);
                     }
                     entryP = childP;
                 }
                 if (names[names.Length - 1].Length > 0)
                 {
-                    ((OLMArchiveDirectory)Get(entryP->_handle)).FileNames.Add(names[names.Length - 1]);
+                    DirectoryOf(entryP).FileNames.Add(names[names.Length - 1]);
                 }
             }
             return rootP;
@@ -141,17 +147,17 @@ namespace CalviNix
 
         unsafe internal static string olm_entry_name(OLMArchiveEntry* entryP)
         {
-            return ((OLMArchiveDirectory)Get(entryP->_handle)).Name;
+            return DirectoryOf(entryP).Name;
         }
 
         unsafe internal static int olm_entry_child_count(OLMArchiveEntry* entryP)
         {
-            return ((OLMArchiveDirectory)Get(entryP->_handle)).Children.Count;
+            return DirectoryOf(entryP).Children.Count;
         }
 
         unsafe internal static OLMArchiveEntry* olm_entry_child(OLMArchiveEntry* entryP, int index)
         {
-            return (OLMArchiveEntry*)((OLMArchiveDirectory)Get(entryP->_handle)).Children[index];
+            return (OLMArchiveEntry*)DirectoryOf(entryP).Children[index];
         }
 
         //The child directory of that name; null when there is none
@@ -169,7 +175,7 @@ namespace CalviNix
 
         unsafe internal static bool olm_entry_has_file(OLMArchiveEntry* entryP, string fileName)
         {
-            return ((OLMArchiveDirectory)Get(entryP->_handle)).FileNames.Contains(fileName);
+            return DirectoryOf(entryP).FileNames.Contains(fileName);
         }
     }
 
