@@ -9,8 +9,8 @@ namespace CalviNix
     {
         unsafe protected OLMArchiveEntry* _olmArchiveEntryP;
         /// <summary>
-        /// The base starts the count at 0 and gets no disk path. Without overrideName, the name is
-        /// therefore null and a child's path ends in a backslash.
+        /// The base gets no disk path. Without overrideName, the name is therefore null and a
+        /// child's path ends in a backslash.
         /// </summary>
         unsafe public OLMAssetFolder(OLMArchiveEntry* archiveEntry, OLMArchiveStore ownerStore, OLMAssetFolder parentFolder, string overrideName, long contentCount, AssetFolderType folderType) : base(0, overrideName, null, ownerStore, parentFolder)
         {
@@ -19,6 +19,7 @@ namespace CalviNix
             try
             {
                 _folderType = folderType;
+                _contentCount = contentCount;
                 // The entry pointer is only borrowed; nothing in this class frees it.
                 _olmArchiveEntryP = archiveEntry;
                 bCanFinalize = true;
