@@ -71,6 +71,11 @@ namespace CalviNix
         //08/23/2022
         private void DisposeAll()
         {
+            //release the emlx enumerator and its directory handle
+            if (_emlxEnumerator != null)
+                _emlxEnumerator.Dispose();
+            _messageFolderEnumerator = null;
+            _emlxEnumerator = null;
         }
 
 
@@ -153,8 +158,7 @@ namespace CalviNix
         public override void ResetQuery()
         {
             // The next QueryAsset starts again from the first Messages folder.
-            _messageFolderEnumerator = null;
-            _emlxEnumerator = null;
+            DisposeAll();
         }
 
 
@@ -216,7 +220,7 @@ namespace CalviNix
             {
                 try
                 {
-                    //nothing
+                    DisposeAll();
                 }
                 finally
                 {

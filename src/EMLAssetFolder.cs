@@ -44,6 +44,10 @@ namespace CalviNix
         //08/19/2022
         private void DisposeAll()
         {
+            //release the file enumerator and its directory handle
+            if (_emlEnumerator != null)
+                _emlEnumerator.Dispose();
+            _emlEnumerator = null;
         }
 
 
@@ -111,7 +115,7 @@ namespace CalviNix
         public override void ResetQuery()
         {
             // The next QueryAsset lists the directory afresh.
-            _emlEnumerator = null;
+            DisposeAll();
         }
 
 
@@ -165,7 +169,7 @@ namespace CalviNix
             {
                 try
                 {
-                    //nothing
+                    DisposeAll();
                 }
                 finally
                 {
