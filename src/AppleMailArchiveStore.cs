@@ -13,10 +13,13 @@ namespace CalviNix
 
 		/// <summary>
 		/// Recursively adds a folder for each subdirectory of folderDiskPath under parentFolderArg.
-		/// Any exception silently ends this level; folders already added stay in the tree.
+		/// Any exception ends this level, is logged and makes the result false; folders already
+		/// added stay in the tree.
 		/// </summary>
-		protected void PopulateMailFolders(String folderDiskPath, AppleMailArchiveAssetFolder parentFolderArg, IProgressPresenter progressPresente, ICancelable cancelable)
+		protected bool PopulateMailFolders(String folderDiskPath, AppleMailArchiveAssetFolder parentFolderArg, IProgressPresenter progressPresente, ICancelable cancelable, ILogger logger)
 		{
+			bool retVal = true;
+
 			try
 			{
 				progressPresente.CurrentProgressLabel = folderDiskPath;
@@ -48,7 +51,7 @@ namespace CalviNix
 						if(Directory.Exists(subFolder))
 						{
 							//ENUMERATE MAIL FOLDERS
-							PopulateMailFolders(subFolder, pMailFolder, progressPresente, cancelable);
+							retVal &= PopulateMailFolders(subFolder, pMailFolder, progressPresente, cancelable, logger);
 						}
 					}
 					else if(Directory.Exists(folderName + ".mbox"))
@@ -64,9 +67,13 @@ namespace CalviNix
 					}
 				}
 			}
-			catch(Exception)
+			catch(Exception e)
 			{
+				LogUnreadFolder(logger, folderDiskPath, e);
+				retVal = false;
 			}
+
+			return retVal;
 		}
 
 		public override OperationResultCode OpenStore(IProgressPresenter progressPresenter, ICancelable cancelable, bool create, ILogger logger)
@@ -78,11 +85,11 @@ namespace CalviNix
 			//SAVE STORE ROOT FOLDER
 			_storeRootAssetFolder = mainFolder;
 
-			PopulateMailFolders(_storeRootDiskPath, mainFolder, progressPresenter, cancelable);
+			bool bWalked = PopulateMailFolders(_storeRootDiskPath, mainFolder, progressPresenter, cancelable, logger);
 
 			// Returns Canceled whenever cancel is set at the end, even if the walk had already
 			// finished.
-			return cancelable.Cancel() ? OperationResultCode.Canceled : OperationResultCode.Completed;
+			return cancelable.Cancel() ? OperationResultCode.Canceled : (bWalked ? OperationResultCode.Completed : OperationResultCode.Failed);
 		}
 
 		public override IAssetFolder GetDefaultFolder(AssetFolderType folderType)

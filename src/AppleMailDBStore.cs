@@ -44,11 +44,13 @@ namespace CalviNix
 
 		/// <summary>
 		/// Walks a V1 tree. Hidden directories are skipped. A directory becomes an email folder
-		/// when it fits either pattern below, and a plain directory otherwise. Exceptions end this
-		/// level silently.
+		/// when it fits either pattern below, and a plain directory otherwise. An exception ends
+		/// this level, or one mailbox's content alone; it is logged and makes the result false.
 		/// </summary>
-		protected void PopulateMailFoldersV1(String folderDiskPath, AppleAssetFolder parentFolderArg, IProgressPresenter progressPresente, ICancelable cancelable)
+		protected bool PopulateMailFoldersV1(String folderDiskPath, AppleAssetFolder parentFolderArg, IProgressPresenter progressPresente, ICancelable cancelable, ILogger logger)
 		{
+			bool retVal = true;
+
 			try
 			{
 				progressPresente.CurrentProgressLabel = folderDiskPath;
@@ -131,10 +133,19 @@ namespace CalviNix
 						//WE ASSUME THIS IS AN EMAIL FOLDER
 						AppleMailAssetFolderV1 pEmailFolder = new AppleMailAssetFolderV1(0, Path.GetFileNameWithoutExtension(folderName), folderName, this, parentFolderArg);
 
-						pEmailFolder.PrepareContent();
+						//A MAILBOX THAT CAN'T BE READ DOES NOT END THIS LEVEL
+						try
+						{
+							pEmailFolder.PrepareContent();
+						}
+						catch(Exception e)
+						{
+							LogUnreadFolder(logger, folderName, e);
+							retVal = false;
+						}
 
 						//CHECK IF THIS HAS A SUB-FOLDER
-						PopulateMailFoldersV1(folderName, pEmailFolder, progressPresente, cancelable);
+						retVal &= PopulateMailFoldersV1(folderName, pEmailFolder, progressPresente, cancelable, logger);
 					}
 					else
 					{
@@ -142,7 +153,7 @@ namespace CalviNix
 						AppleAssetFolder pDirectoryFolder = new AppleAssetFolder(-1, null, folderName, this, parentFolderArg);
 
 						//CHECK IF THIS HAS A SUB-FOLDER
-						PopulateMailFoldersV1(folderName, pDirectoryFolder, progressPresente, cancelable);
+						retVal &= PopulateMailFoldersV1(folderName, pDirectoryFolder, progressPresente, cancelable, logger);
 
 						// Runs after the recursion, so a directory is pruned only when nothing
 						// beneath it became a folder. Its own messages are not considered.
@@ -154,17 +165,24 @@ namespace CalviNix
 					}
 				}
 			}
-			catch(Exception)
+			catch(Exception e)
 			{
+				LogUnreadFolder(logger, folderDiskPath, e);
+				retVal = false;
 			}
+
+			return retVal;
 		}
 
 		/// <summary>
 		/// Walks a V2 tree. isMBOXChild is true inside a .mbox directory, where only nested .mbox
-		/// directories become folders. All other directories there are skipped.
+		/// directories become folders. All other directories there are skipped. Exceptions are
+		/// handled as in V1.
 		/// </summary>
-		protected void PopulateMailFoldersV2(String folderDiskPath, AppleAssetFolder parentFolderArg, bool isMBOXChild, IProgressPresenter progressPresente, ICancelable cancelable)
+		protected bool PopulateMailFoldersV2(String folderDiskPath, AppleAssetFolder parentFolderArg, bool isMBOXChild, IProgressPresenter progressPresente, ICancelable cancelable, ILogger logger)
 		{
+			bool retVal = true;
+
 			try
 			{
 				progressPresente.CurrentProgressLabel = folderDiskPath;
@@ -188,10 +206,19 @@ namespace CalviNix
 					{
 						AppleMailAssetFolderV2 pMailFolder = new AppleMailAssetFolderV2(0, null, folderName, this, parentFolderArg);
 
-						pMailFolder.PrepareContent();
+						//A MAILBOX THAT CAN'T BE READ DOES NOT END THIS LEVEL
+						try
+						{
+							pMailFolder.PrepareContent();
+						}
+						catch(Exception e)
+						{
+							LogUnreadFolder(logger, folderName, e);
+							retVal = false;
+						}
 
 						//PROCESS MBOX MESSAGES
-						PopulateMailFoldersV2(folderName, pMailFolder, true, progressPresente, cancelable);
+						retVal &= PopulateMailFoldersV2(folderName, pMailFolder, true, progressPresente, cancelable, logger);
 					}
 					else
 					{
@@ -207,18 +234,23 @@ namespace CalviNix
 						AppleAssetFolder pDirectoryFolder = new AppleAssetFolder(-1, null, folderName, this, parentFolderArg);
 
 						//PROCESS DIRECTORY MESSAGES
-						PopulateMailFoldersV2(folderName, pDirectoryFolder, false, progressPresente, cancelable);
+						retVal &= PopulateMailFoldersV2(folderName, pDirectoryFolder, false, progressPresente, cancelable, logger);
 					}
 				}
 			}
-			catch(Exception)
+			catch(Exception e)
 			{
+				LogUnreadFolder(logger, folderDiskPath, e);
+				retVal = false;
 			}
+
+			return retVal;
 		}
 
 		public override OperationResultCode OpenStore(IProgressPresenter progressPresenter, ICancelable cancelable, bool create, ILogger logger)
 		{
 			OperationResultCode retVal = OperationResultCode.Failed;
+			bool bWalked = true;
 
 			//CREATE STORE ROOT FOLDER
 			AppleAssetFolder pMainFolder = new AppleAssetFolder(-1, "Store Root", null, this, null);
@@ -243,11 +275,11 @@ namespace CalviNix
 						AppleAssetFolder mailAssetFolder = new AppleAssetFolder(-1, containerName, folderName, this, pMainFolder);
 
 						//PROCESS V1 MESSAGES
-						PopulateMailFoldersV1(folderName, mailAssetFolder, progressPresenter, cancelable);
+						bWalked &= PopulateMailFoldersV1(folderName, mailAssetFolder, progressPresenter, cancelable, logger);
 					}
 				}
 
-				retVal = OperationResultCode.Completed;
+				retVal = bWalked ? OperationResultCode.Completed : OperationResultCode.Failed;
 			}
 			else if(IsValidV2Folder(_storeRootDiskPath))
 			{
@@ -265,15 +297,16 @@ namespace CalviNix
 						AppleAssetFolder mailAssetFolder = new AppleAssetFolder(-1, containerName, folderName, this, pMainFolder);
 
 						//PROCESS V2 MESSAGES
-						PopulateMailFoldersV2(folderName, mailAssetFolder, false, progressPresenter, cancelable);
+						bWalked &= PopulateMailFoldersV2(folderName, mailAssetFolder, false, progressPresenter, cancelable, logger);
 					}
 				}
 
-				retVal = OperationResultCode.Completed;
+				retVal = bWalked ? OperationResultCode.Completed : OperationResultCode.Failed;
 			}
 			else
 			{
-				// Only this branch leaves retVal as Failed. Cancel still overrides it below.
+				// This branch, and a walk that could not read a folder, leave retVal as Failed.
+				// Cancel still overrides it below.
 				logger.WriteLog("Following path is not a valid Apple Mail database\"Mail\" folder:\r\n" + _storeRootDiskPath, true, false);
 			}
 

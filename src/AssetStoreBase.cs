@@ -72,6 +72,14 @@ namespace CalviNix
         }
 
 
+        //Log a folder that the walk of the store could not read
+        //12/14/2026
+        protected void LogUnreadFolder(ILogger logger, string folderDiskPath, Exception e)
+        {
+            logger.WriteLog("Following folder could not be read:\r\n" + folderDiskPath + "\r\n" + e.Message, true, false);
+        }
+
+
         /// <summary>
         /// Dispose
         /// </summary>

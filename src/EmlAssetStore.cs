@@ -14,10 +14,12 @@ namespace CalviNix
 		/// <summary>
 		/// Adds an EML folder for every subdirectory, depth first. A folder with no content and no
 		/// surviving subfolders is removed after its children are processed, so empty chains
-		/// collapse bottom-up.
+		/// collapse bottom-up. A directory that can't be read is logged and makes the result false.
 		/// </summary>
-		protected void PopulateEMLFolders(String folderDiskPath, AssetFolderBase parentFolderArg, IProgressPresenter progressPresenter, ICancelable cancelable)
+		protected bool PopulateEMLFolders(String folderDiskPath, AssetFolderBase parentFolderArg, IProgressPresenter progressPresenter, ICancelable cancelable, ILogger logger)
 		{
+			bool retVal = true;
+
 			try
 			{
 				progressPresenter.CurrentProgressLabel = folderDiskPath;
@@ -33,7 +35,7 @@ namespace CalviNix
 
 					pEMLFolder.PrepareContent();
 
-					PopulateEMLFolders(folderName, pEMLFolder, progressPresenter, cancelable);
+					retVal &= PopulateEMLFolders(folderName, pEMLFolder, progressPresenter, cancelable, logger);
 
 					if(pEMLFolder.ContentCount == 0 && pEMLFolder.GetSubFolders().Count == 0)
 					{
@@ -41,9 +43,13 @@ namespace CalviNix
 					}
 				}
 			}
-			catch(Exception)
+			catch(Exception e)
 			{
+				LogUnreadFolder(logger, folderDiskPath, e);
+				retVal = false;
 			}
+
+			return retVal;
 		}
 
 		public override OperationResultCode OpenStore(IProgressPresenter progressPresenter, ICancelable cancelable, bool create, ILogger logger)
@@ -59,7 +65,7 @@ namespace CalviNix
 			//SAVE STORE ROOT FOLDER
 			_storeRootAssetFolder = storeRootFolder;
 
-			PopulateEMLFolders(_storeRootDiskPath, mainFolder, progressPresenter, cancelable);
+			bool bWalked = PopulateEMLFolders(_storeRootDiskPath, mainFolder, progressPresenter, cancelable, logger);
 
 			// An empty store leaves only the dummy root.
 			if(mainFolder.ContentCount == 0 && mainFolder.GetSubFolders().Count == 0)
@@ -67,7 +73,7 @@ namespace CalviNix
 				storeRootFolder.DeleteAssetFolder(mainFolder);
 			}
 
-			return cancelable.Cancel() ? OperationResultCode.Canceled : OperationResultCode.Completed;
+			return cancelable.Cancel() ? OperationResultCode.Canceled : (bWalked ? OperationResultCode.Completed : OperationResultCode.Failed);
 		}
 
 		public override IAssetFolder GetDefaultFolder(AssetFolderType folderType)

@@ -12,14 +12,20 @@ namespace CalviNix
 
 		/// <summary>
 		/// Adds a folder for each mbox file of folderDiskPath (a file starting with "From ") and for
-		/// each subdirectory, named with its whole name and walked in turn. Any exception silently
-		/// ends this level; a store path that is a file has nothing to walk.
+		/// each subdirectory, named with its whole name and walked in turn. Any exception ends this
+		/// level, is logged and makes the result false; a store path that is a file, or none, has
+		/// nothing to walk.
 		/// </summary>
-		protected void PopulateMBOXFolders(String folderDiskPath, MBOXAssetFolder parentFolderArg, IProgressPresenter progressPresenter, ICancelable cancelable)
+		protected bool PopulateMBOXFolders(String folderDiskPath, MBOXAssetFolder parentFolderArg, IProgressPresenter progressPresenter, ICancelable cancelable, ILogger logger)
 		{
+			bool retVal = true;
+
 			try
 			{
 				progressPresenter.CurrentProgressLabel = folderDiskPath;
+
+				if(!Directory.Exists(folderDiskPath))
+					return retVal;
 
 				List<String> entryPaths = new List<String>(Directory.EnumerateFileSystemEntries(folderDiskPath));
 
@@ -32,7 +38,7 @@ namespace CalviNix
 					{
 						MBOXAssetFolder pDirectoryFolder = new MBOXAssetFolder(entryPath, Path.GetFileName(entryPath), this, parentFolderArg);
 
-						PopulateMBOXFolders(entryPath, pDirectoryFolder, progressPresenter, cancelable);
+						retVal &= PopulateMBOXFolders(entryPath, pDirectoryFolder, progressPresenter, cancelable, logger);
 					}
 					else if(MBOXAssetFolder.IsMBOXFile(entryPath))
 					{
@@ -42,9 +48,13 @@ namespace CalviNix
 					}
 				}
 			}
-			catch(Exception)
+			catch(Exception e)
 			{
+				LogUnreadFolder(logger, folderDiskPath, e);
+				retVal = false;
 			}
+
+			return retVal;
 		}
 	}
 }

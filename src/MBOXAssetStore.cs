@@ -23,11 +23,11 @@ namespace CalviNix
 			//SAVE STORE ROOT FOLDER
 			_storeRootAssetFolder = storeRootFolder;
 
-			PopulateMBOXFolders(_storeRootDiskPath, mainFolder, progressPresenter, cancelable);
+			bool bWalked = PopulateMBOXFolders(_storeRootDiskPath, mainFolder, progressPresenter, cancelable, logger);
 
 			// Cancel is checked again here, so a cancel during population reports Canceled even
 			// though the partial tree is kept.
-			return cancelable.Cancel() ? OperationResultCode.Canceled : OperationResultCode.Completed;
+			return cancelable.Cancel() ? OperationResultCode.Canceled : (bWalked ? OperationResultCode.Completed : OperationResultCode.Failed);
 		}
 
 		public override IAssetFolder GetDefaultFolder(AssetFolderType folderType)

@@ -14,10 +14,13 @@ namespace CalviNix
 
 		/// <summary>
 		/// Every subdirectory becomes a folder with its content prepared, recursing depth first.
-		/// Empty folders are kept. An exception silently ends the current level.
+		/// Empty folders are kept. An exception ends the current level, is logged and makes the
+		/// result false.
 		/// </summary>
-		protected void PopulateMailFolders(String folderDiskPath, MSEMailAssetFolder parentFolderArg, IProgressPresenter progressPresenter, ICancelable cancelable)
+		protected bool PopulateMailFolders(String folderDiskPath, MSEMailAssetFolder parentFolderArg, IProgressPresenter progressPresenter, ICancelable cancelable, ILogger logger)
 		{
+			bool retVal = true;
+
 			try
 			{
 				progressPresenter.CurrentProgressLabel = folderDiskPath;
@@ -33,17 +36,22 @@ namespace CalviNix
 
 					emailInformation.PrepareContent();
 
-					PopulateMailFolders(folderName, emailInformation, progressPresenter, cancelable);
+					retVal &= PopulateMailFolders(folderName, emailInformation, progressPresenter, cancelable, logger);
 				}
 			}
-			catch(Exception)
+			catch(Exception e)
 			{
+				LogUnreadFolder(logger, folderDiskPath, e);
+				retVal = false;
 			}
+
+			return retVal;
 		}
 
 		public override OperationResultCode OpenStore(IProgressPresenter progressPresenter, ICancelable cancelable, bool create, ILogger logger)
 		{
 			MSEMailAssetFolder mainFolder = new MSEMailAssetFolder(null, null, this, null);
+			bool bWalked = true;
 
 			//SAVE STORE ROOT FOLDER
 			_storeRootAssetFolder = mainFolder;
@@ -52,10 +60,10 @@ namespace CalviNix
 			// empty root and still reports Completed.
 			if(Directory.Exists(_storeRootDiskPath + "\\Mail"))
 			{
-				PopulateMailFolders(_storeRootDiskPath + "\\Mail", mainFolder, progressPresenter, cancelable);
+				bWalked = PopulateMailFolders(_storeRootDiskPath + "\\Mail", mainFolder, progressPresenter, cancelable, logger);
 			}
 
-			return cancelable.Cancel() ? OperationResultCode.Canceled : OperationResultCode.Completed;
+			return cancelable.Cancel() ? OperationResultCode.Canceled : (bWalked ? OperationResultCode.Completed : OperationResultCode.Failed);
 		}
 
 		public override IAssetFolder GetDefaultFolder(AssetFolderType folderType)

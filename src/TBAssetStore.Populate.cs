@@ -13,11 +13,13 @@ namespace CalviNix
 		/// <summary>
 		/// Each file without extension is a mail folder, its subfolders in "&lt;file&gt;.sbd" beside
 		/// it. Each other directory (an account) becomes a folder named with its whole name and is
-		/// walked. Index files and .sbd directories are no folders. Any exception silently ends
-		/// this level.
+		/// walked. Index files and .sbd directories are no folders. Any exception ends this level,
+		/// is logged and makes the result false.
 		/// </summary>
-		protected void PopulateMailFolders(String folderDiskPath, TBAssetFolder parentFolderArg, IProgressPresenter progressPresenter, ICancelable cancelable)
+		protected bool PopulateMailFolders(String folderDiskPath, TBAssetFolder parentFolderArg, IProgressPresenter progressPresenter, ICancelable cancelable, ILogger logger)
 		{
+			bool retVal = true;
+
 			try
 			{
 				progressPresenter.CurrentProgressLabel = folderDiskPath;
@@ -37,7 +39,7 @@ namespace CalviNix
 
 						TBAssetFolder pDirectoryFolder = new TBAssetFolder(entryPath, Path.GetFileName(entryPath), this, parentFolderArg);
 
-						PopulateMailFolders(entryPath, pDirectoryFolder, progressPresenter, cancelable);
+						retVal &= PopulateMailFolders(entryPath, pDirectoryFolder, progressPresenter, cancelable, logger);
 					}
 					else if(Path.GetExtension(entryPath).Length == 0)
 					{
@@ -48,14 +50,18 @@ namespace CalviNix
 						//CHECK IF THIS HAS A SUB-FOLDER
 						if(Directory.Exists(entryPath + ".sbd"))
 						{
-							PopulateMailFolders(entryPath + ".sbd", pMailFolder, progressPresenter, cancelable);
+							retVal &= PopulateMailFolders(entryPath + ".sbd", pMailFolder, progressPresenter, cancelable, logger);
 						}
 					}
 				}
 			}
-			catch(Exception)
+			catch(Exception e)
 			{
+				LogUnreadFolder(logger, folderDiskPath, e);
+				retVal = false;
 			}
+
+			return retVal;
 		}
 	}
 }

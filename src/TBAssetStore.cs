@@ -13,10 +13,10 @@ namespace CalviNix
 			
 			_storeRootAssetFolder = rootFolder;
 
-			PopulateMailFolders(_storeRootDiskPath, rootFolder, progressPresenter, cancelable);
+			bool bWalked = PopulateMailFolders(_storeRootDiskPath, rootFolder, progressPresenter, cancelable, logger);
 
 			// Cancel overrides Completed even when population had already finished.
-			return cancelable.Cancel() ? OperationResultCode.Canceled : OperationResultCode.Completed;
+			return cancelable.Cancel() ? OperationResultCode.Canceled : (bWalked ? OperationResultCode.Completed : OperationResultCode.Failed);
 		}
 
 		public override IAssetFolder GetDefaultFolder(AssetFolderType folderType)

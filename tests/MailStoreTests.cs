@@ -37,11 +37,15 @@ namespace CTPEngine.Tests
             store.Dispose();
         }
 
-        [Fact]
-        public void EmlStoreOnMissingDirectoryHasTheRootAlone()
+        [Theory]
+        [InlineData(StoreType.kEMLStore)]
+        [InlineData(StoreType.kAppleMailArchiveStore)]
+        public void StoreOnMissingDirectoryHasTheRootAloneAndFails(StoreType storeType)
         {
-            IAssetStore store = caller.Open(StoreType.kEMLStore, Path.Combine(Tree.NewDirectory(), "missing"));
+            string path = Path.Combine(Tree.NewDirectory(), "missing");
+            IAssetStore store = caller.Open(storeType, path, OperationResultCode.Failed);
             Assert.Empty(store.GetStoreRootFolder().GetSubFolders());
+            Assert.Contains(path, Assert.Single(caller.Log));
         }
 
         [Fact]
