@@ -179,11 +179,6 @@ namespace CalviNix
         }
     }
 
-    //The same module under its second name
-    internal class Module1 : NativeModule
-    {
-    }
-
     //A directory of an OLM archive
     internal struct OLMArchiveEntry
     {

@@ -35,8 +35,8 @@ namespace CalviNix
                 OLMArchiveEntry* assetHandle = p;
                 // Freed through the archive routine before its memory is released. Nulling the
                 // field makes a repeated Dispose skip it.
-                Module1.olm_archive_free(assetHandle);
-                Module1.delete((void*)assetHandle);
+                NativeModule.olm_archive_free(assetHandle);
+                NativeModule.delete((void*)assetHandle);
                 _rootOLMArchiveEntryP = null;
             }
 
@@ -47,8 +47,8 @@ namespace CalviNix
                 OLMFileProxy* assetHandle = q;
                 // The file is closed before its proxy memory is released, and the field is nulled
                 // for the same reason.
-                Module1.olm_close_assets_file(assetHandle);
-                Module1.delete((void*)assetHandle);
+                NativeModule.olm_close_assets_file(assetHandle);
+                NativeModule.delete((void*)assetHandle);
                 _olmFileProxyP = null;
             }
         }
@@ -61,30 +61,30 @@ namespace CalviNix
         {
             progressPresenter.CurrentProgressLabel = parentFolder.FullFolderPath;
 
-            int count = Module1.olm_entry_child_count(containerEntryP);
+            int count = NativeModule.olm_entry_child_count(containerEntryP);
             for (int a = 0; a < count; a++)
             {
                 if (cancelable.Cancel())
                     break;
 
-                OLMArchiveEntry* entryP = Module1.olm_entry_child(containerEntryP, a);
-                string entryName = Module1.olm_entry_name(entryP);
+                OLMArchiveEntry* entryP = NativeModule.olm_entry_child(containerEntryP, a);
+                string entryName = NativeModule.olm_entry_name(entryP);
                 if (entryName == "com.microsoft.__Messages")
                 {
                     //one email folder for each mail folder, its subfolders prepared with it
-                    int mailCount = Module1.olm_entry_child_count(entryP);
+                    int mailCount = NativeModule.olm_entry_child_count(entryP);
                     for (int b = 0; b < mailCount; b++)
                     {
-                        OLMArchiveEntry* mailEntryP = Module1.olm_entry_child(entryP, b);
-                        OLMEmailFolder emailFolder = new OLMEmailFolder(mailEntryP, this, parentFolder, Module1.olm_entry_name(mailEntryP), 0, AssetFolderType.kAssetFolderTypeEmail);
+                        OLMArchiveEntry* mailEntryP = NativeModule.olm_entry_child(entryP, b);
+                        OLMEmailFolder emailFolder = new OLMEmailFolder(mailEntryP, this, parentFolder, NativeModule.olm_entry_name(mailEntryP), 0, AssetFolderType.kAssetFolderTypeEmail);
                         emailFolder.PrepareContent();
                     }
                 }
-                else if (Module1.olm_entry_has_file(entryP, "Contacts.xml"))
+                else if (NativeModule.olm_entry_has_file(entryP, "Contacts.xml"))
                 {
                     new OLMContactsFolder(entryP, this, parentFolder, entryName, 0, AssetFolderType.kAssetFolderTypeContacts);
                 }
-                else if (Module1.olm_entry_has_file(entryP, "Calendar.xml"))
+                else if (NativeModule.olm_entry_has_file(entryP, "Calendar.xml"))
                 {
                     new OLMCalendarFolder(entryP, this, parentFolder, entryName, 0, AssetFolderType.kAssetFolderTypeCalendar);
                 }
@@ -97,32 +97,32 @@ namespace CalviNix
         //12/14/2026
         public override unsafe OperationResultCode OpenStore(IProgressPresenter progressPresenter, ICancelable cancelable, [MarshalAs(UnmanagedType.U1)] bool create, ILogger logger)
         {
-            _olmFileProxyP = Module1.olm_open_assets_file(_storeRootDiskPath);
+            _olmFileProxyP = NativeModule.olm_open_assets_file(_storeRootDiskPath);
             if (_olmFileProxyP == null)
             {
                 logger.WriteLog("Following path is not a valid OLM archive:\r\n" + _storeRootDiskPath, true, false);
                 return OperationResultCode.Failed;
             }
 
-            _rootOLMArchiveEntryP = Module1.olm_archive_read(_olmFileProxyP);
+            _rootOLMArchiveEntryP = NativeModule.olm_archive_read(_olmFileProxyP);
 
             //SAVE STORE ROOT FOLDER
             OLMAssetFolder rootFolder = new OLMAssetFolder(_rootOLMArchiveEntryP, this, null, null, 0, AssetFolderType.kAssetFolderTypeAssets);
             _storeRootAssetFolder = rootFolder;
 
-            OLMArchiveEntry* accountsP = Module1.olm_entry_find_child(_rootOLMArchiveEntryP, "Accounts");
-            int accountCount = (accountsP != null) ? Module1.olm_entry_child_count(accountsP) : 0;
+            OLMArchiveEntry* accountsP = NativeModule.olm_entry_find_child(_rootOLMArchiveEntryP, "Accounts");
+            int accountCount = (accountsP != null) ? NativeModule.olm_entry_child_count(accountsP) : 0;
             for (int a = 0; a < accountCount; a++)
             {
                 if (cancelable.Cancel())
                     break;
 
-                OLMArchiveEntry* accountP = Module1.olm_entry_child(accountsP, a);
-                OLMAssetFolder accountFolder = new OLMAssetFolder(accountP, this, rootFolder, Module1.olm_entry_name(accountP), 0, AssetFolderType.kAssetFolderTypeAssets);
+                OLMArchiveEntry* accountP = NativeModule.olm_entry_child(accountsP, a);
+                OLMAssetFolder accountFolder = new OLMAssetFolder(accountP, this, rootFolder, NativeModule.olm_entry_name(accountP), 0, AssetFolderType.kAssetFolderTypeAssets);
                 PopulateOLMFolders(accountP, accountFolder, progressPresenter, cancelable);
             }
 
-            OLMArchiveEntry* localP = Module1.olm_entry_find_child(_rootOLMArchiveEntryP, "Local");
+            OLMArchiveEntry* localP = NativeModule.olm_entry_find_child(_rootOLMArchiveEntryP, "Local");
             if (localP != null && !cancelable.Cancel())
             {
                 OLMAssetFolder localFolder = new OLMAssetFolder(localP, this, rootFolder, "Local", 0, AssetFolderType.kAssetFolderTypeAssets);

@@ -27,13 +27,13 @@ namespace CalviNix
             {
                 // The document's destructor runs before its memory is released, so the memory the
                 // document allocated is released too.
-                Module1.pugi_xml_document___pugi_xml_document(xdP);
-                Module1.delete((void*)xdP);
+                NativeModule.pugi_xml_document___pugi_xml_document(xdP);
+                NativeModule.delete((void*)xdP);
             }
             _calendarXMLDocumentP = null;
 
             //release my data
-            Module1.delete(_dataP);
+            NativeModule.delete(_dataP);
             // Nulled so a repeated Dispose passes null rather than the freed pointer.
             _dataP = null;
 

@@ -32,8 +32,8 @@ namespace CalviNix
                 OLMContact* olmContactP = p;
                 // The contact's own cleanup runs before its memory is released, so
                 // olm_delete_contact never receives a freed pointer.
-                Module1.olm_delete_contact(olmContactP);
-                Module1.delete((void*)olmContactP);
+                NativeModule.olm_delete_contact(olmContactP);
+                NativeModule.delete((void*)olmContactP);
             }
             // Nulled so a second Dispose finds nothing to release and the contact is never freed
             // twice.

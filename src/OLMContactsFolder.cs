@@ -28,13 +28,13 @@ namespace CalviNix
             {
                 // The document's destructor runs first, releasing what the document allocated, and
                 // only then is the object's own memory freed.
-                Module1.pugi_xml_document___pugi_xml_document(xdP);
-                Module1.delete((void*)xdP);
+                NativeModule.pugi_xml_document___pugi_xml_document(xdP);
+                NativeModule.delete((void*)xdP);
             }
             _contactsXMLDocumentP = null;
             
             //finally delete container data
-            Module1.delete(_dataP);
+            NativeModule.delete(_dataP);
             // Nulled so a repeated Dispose does not hand the freed pointer to delete again.
             _dataP = null;
         }

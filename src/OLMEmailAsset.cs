@@ -31,8 +31,8 @@ namespace CalviNix
                 OLMEmailMessage* olmEmailP = p;
                 // The message's own cleanup runs before its memory is released, so
                 // olm_delete_message never receives a freed pointer.
-                Module1.olm_delete_message(olmEmailP);
-                Module1.delete((void*)olmEmailP);
+                NativeModule.olm_delete_message(olmEmailP);
+                NativeModule.delete((void*)olmEmailP);
             }
             // Nulled so a second Dispose skips the release and the message is never freed twice;
             // _details is dropped with it.
