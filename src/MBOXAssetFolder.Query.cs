@@ -35,7 +35,7 @@ namespace CalviNix
             {
                 if (!File.Exists(_mboxFilePath))
                     return null;
-                _mboxFileStreamP = std.aj.open(_mboxFilePath);
+                _mboxFileStreamP = std.fstream.open(_mboxFilePath);
                 _mboxFileOpened = true;
             }
 
@@ -85,10 +85,10 @@ namespace CalviNix
         //12/14/2026
         private unsafe void DisposeAll()
         {
-            std.aj* p = _mboxFileStreamP;
+            std.fstream* p = _mboxFileStreamP;
             if (p != null)
             {
-                std.aj.close(p);
+                std.fstream.close(p);
                 NativeModule.delete((void*)p);
             }
             _mboxFileStreamP = null;

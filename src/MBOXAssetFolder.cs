@@ -16,7 +16,7 @@ namespace CalviNix
         protected string _mboxFilePath;        
 
         //MBOX file read/write stream
-        unsafe protected std.aj* _mboxFileStreamP;
+        unsafe protected std.fstream* _mboxFileStreamP;
 
         //MBOX file stream "open" status
         protected bool _mboxFileOpened;        

@@ -224,18 +224,18 @@ namespace CalviNix
 namespace std
 {
     //Native file stream, over a FileStream
-    internal struct aj
+    internal struct fstream
     {
         internal IntPtr _handle;
 
         //Open a file for reading
-        unsafe public static aj* open(string filePath)
+        unsafe public static fstream* open(string filePath)
         {
-            return NativeModule.New<aj>(File.OpenRead(filePath));
+            return NativeModule.New<fstream>(File.OpenRead(filePath));
         }
 
         //Close the file; the struct's memory stays for delete
-        unsafe public static void close(aj* streamP)
+        unsafe public static void close(fstream* streamP)
         {
             ((FileStream)NativeModule.Free(ref streamP->_handle)).Dispose();
         }
