@@ -16,13 +16,13 @@ namespace CalviNix
 		/// Any exception ends this level, is logged and makes the result false; folders already
 		/// added stay in the tree.
 		/// </summary>
-		protected bool PopulateMailFolders(String folderDiskPath, AppleMailArchiveAssetFolder parentFolderArg, IProgressPresenter progressPresente, ICancelable cancelable, ILogger logger)
+		protected bool PopulateMailFolders(String folderDiskPath, AppleMailArchiveAssetFolder parentFolderArg, IProgressPresenter progressPresenter, ICancelable cancelable, ILogger logger)
 		{
 			bool retVal = true;
 
 			try
 			{
-				progressPresente.CurrentProgressLabel = folderDiskPath;
+				progressPresenter.CurrentProgressLabel = folderDiskPath;
 
 				List<String> folderPaths = new List<String>(Directory.EnumerateDirectories(folderDiskPath));
 
@@ -51,7 +51,7 @@ namespace CalviNix
 						if(Directory.Exists(subFolder))
 						{
 							//ENUMERATE MAIL FOLDERS
-							retVal &= PopulateMailFolders(subFolder, pMailFolder, progressPresente, cancelable, logger);
+							retVal &= PopulateMailFolders(subFolder, pMailFolder, progressPresenter, cancelable, logger);
 						}
 					}
 					else if(Directory.Exists(folderName + ".mbox"))

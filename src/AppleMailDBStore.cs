@@ -47,13 +47,13 @@ namespace CalviNix
 		/// when it fits either pattern below, and a plain directory otherwise. An exception ends
 		/// this level, or one mailbox's content alone; it is logged and makes the result false.
 		/// </summary>
-		protected bool PopulateMailFoldersV1(String folderDiskPath, AppleAssetFolder parentFolderArg, IProgressPresenter progressPresente, ICancelable cancelable, ILogger logger)
+		protected bool PopulateMailFoldersV1(String folderDiskPath, AppleAssetFolder parentFolderArg, IProgressPresenter progressPresenter, ICancelable cancelable, ILogger logger)
 		{
 			bool retVal = true;
 
 			try
 			{
-				progressPresente.CurrentProgressLabel = folderDiskPath;
+				progressPresenter.CurrentProgressLabel = folderDiskPath;
 
 				List<String> folderPaths = new List<String>(Directory.EnumerateDirectories(folderDiskPath));
 
@@ -145,7 +145,7 @@ namespace CalviNix
 						}
 
 						//CHECK IF THIS HAS A SUB-FOLDER
-						retVal &= PopulateMailFoldersV1(folderName, pEmailFolder, progressPresente, cancelable, logger);
+						retVal &= PopulateMailFoldersV1(folderName, pEmailFolder, progressPresenter, cancelable, logger);
 					}
 					else
 					{
@@ -153,7 +153,7 @@ namespace CalviNix
 						AppleAssetFolder pDirectoryFolder = new AppleAssetFolder(-1, null, folderName, this, parentFolderArg);
 
 						//CHECK IF THIS HAS A SUB-FOLDER
-						retVal &= PopulateMailFoldersV1(folderName, pDirectoryFolder, progressPresente, cancelable, logger);
+						retVal &= PopulateMailFoldersV1(folderName, pDirectoryFolder, progressPresenter, cancelable, logger);
 
 						// Runs after the recursion, so a directory is pruned only when nothing
 						// beneath it became a folder. Its own messages are not considered.
@@ -179,13 +179,13 @@ namespace CalviNix
 		/// directories become folders. All other directories there are skipped. Exceptions are
 		/// handled as in V1.
 		/// </summary>
-		protected bool PopulateMailFoldersV2(String folderDiskPath, AppleAssetFolder parentFolderArg, bool isMBOXChild, IProgressPresenter progressPresente, ICancelable cancelable, ILogger logger)
+		protected bool PopulateMailFoldersV2(String folderDiskPath, AppleAssetFolder parentFolderArg, bool isMBOXChild, IProgressPresenter progressPresenter, ICancelable cancelable, ILogger logger)
 		{
 			bool retVal = true;
 
 			try
 			{
-				progressPresente.CurrentProgressLabel = folderDiskPath;
+				progressPresenter.CurrentProgressLabel = folderDiskPath;
 
 				List<String> folderPaths = new List<String>(Directory.EnumerateDirectories(folderDiskPath));
 
@@ -199,7 +199,7 @@ namespace CalviNix
 					if((directoryInfo.Attributes & FileAttributes.Hidden) == FileAttributes.Hidden)
 						continue;
 
-					progressPresente.CurrentProgressLabel = folderName;
+					progressPresenter.CurrentProgressLabel = folderName;
 
 					//PATTERN SEARCH
 					if(Path.GetExtension(folderName).Equals(".mbox", StringComparison.CurrentCultureIgnoreCase))
@@ -218,7 +218,7 @@ namespace CalviNix
 						}
 
 						//PROCESS MBOX MESSAGES
-						retVal &= PopulateMailFoldersV2(folderName, pMailFolder, true, progressPresente, cancelable, logger);
+						retVal &= PopulateMailFoldersV2(folderName, pMailFolder, true, progressPresenter, cancelable, logger);
 					}
 					else
 					{
@@ -234,7 +234,7 @@ namespace CalviNix
 						AppleAssetFolder pDirectoryFolder = new AppleAssetFolder(-1, null, folderName, this, parentFolderArg);
 
 						//PROCESS DIRECTORY MESSAGES
-						retVal &= PopulateMailFoldersV2(folderName, pDirectoryFolder, false, progressPresente, cancelable, logger);
+						retVal &= PopulateMailFoldersV2(folderName, pDirectoryFolder, false, progressPresenter, cancelable, logger);
 					}
 				}
 			}

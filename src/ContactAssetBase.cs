@@ -20,7 +20,7 @@ namespace CalviNix
         /// U1 marshals the result as a single byte for native callers.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
-        public abstract unsafe bool ConvertToMAPIMessage(IMessage * @base, IMAPISession * session);
+        public abstract unsafe bool ConvertToMAPIMessage(IMessage * message, IMAPISession * session);
         [return: MarshalAs(UnmanagedType.U1)]
         public abstract unsafe bool ConvertToVCF(NativeByteStream * vcfStream);
 

@@ -23,7 +23,7 @@ namespace CalviNix
         protected static string _dumpFilePath;
 
         [return: MarshalAs(UnmanagedType.U1)]
-        public abstract unsafe bool ConvertToMAPIMessage(IMessage * @base, IMAPISession * sessionP);
+        public abstract unsafe bool ConvertToMAPIMessage(IMessage * message, IMAPISession * sessionP);
         [return: MarshalAs(UnmanagedType.U1)]
         public abstract unsafe bool ConvertToMBOX(NativeByteStream * mboxStream);
         [return: MarshalAs(UnmanagedType.U1)]

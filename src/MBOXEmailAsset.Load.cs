@@ -31,9 +31,9 @@ namespace CalviNix
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
-        public override unsafe bool ConvertToMAPIMessage(IMessage * @base, IMAPISession * sessionP)
+        public override unsafe bool ConvertToMAPIMessage(IMessage * message, IMAPISession * sessionP)
         {
-            return this.ConvertEmailToMAPIMessage(this._emailP, @base);
+            return this.ConvertEmailToMAPIMessage(this._emailP, message);
         }
     }
 }

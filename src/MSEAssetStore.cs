@@ -32,11 +32,11 @@ namespace CalviNix
 					if(cancelable.Cancel())
 						break;
 
-					MSEMailAssetFolder emailInformation = new MSEMailAssetFolder(folderName, null, this, parentFolderArg);
+					MSEMailAssetFolder pMailFolder = new MSEMailAssetFolder(folderName, null, this, parentFolderArg);
 
-					emailInformation.PrepareContent();
+					pMailFolder.PrepareContent();
 
-					retVal &= PopulateMailFolders(folderName, emailInformation, progressPresenter, cancelable, logger);
+					retVal &= PopulateMailFolders(folderName, pMailFolder, progressPresenter, cancelable, logger);
 				}
 			}
 			catch(Exception e)

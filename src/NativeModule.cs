@@ -59,11 +59,11 @@ namespace CalviNix
         {
         }
 
-        unsafe internal static void CopyContainer(std.NativeContainer* c, std.NativeContainer* s)
+        unsafe internal static void CopyContainer(std.NativeContainer* containerP, std.NativeContainer* sourceP)
         {
         }
 
-        unsafe internal static void DestroyContainer(std.NativeContainer* c)
+        unsafe internal static void DestroyContainer(std.NativeContainer* containerP)
         {
         }
 

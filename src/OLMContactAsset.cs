@@ -52,7 +52,7 @@ namespace CalviNix
 
         //ConvertToVCF
         [return: MarshalAs(UnmanagedType.U1)]
-        public override unsafe bool ConvertToVCF(NativeByteStream* mboxStream)
+        public override unsafe bool ConvertToVCF(NativeByteStream* vcfStream)
         {
             bool bRet = false;
 

@@ -43,11 +43,11 @@ namespace CalviNix
         }
 
         [HandleProcessCorruptedStateExceptions]
-        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool c)
+        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool bDisposing)
         {
             // Native data is released only on explicit disposal; the base still runs when
             // ReleaseData throws, because its call sits in finally.
-            if (c)
+            if (bDisposing)
             {
                 try
                 {

@@ -15,15 +15,15 @@ namespace std
     private long _value;
 
     [SpecialName]
-    public static unsafe void CopyFrom(NativeBuffer* c, NativeBuffer* s)
+    public static unsafe void CopyFrom(NativeBuffer* bufferP, NativeBuffer* sourceP)
     {
-      NativeModule.CopyContainer((NativeContainer*) c, (NativeContainer*) s);
+      NativeModule.CopyContainer((NativeContainer*) bufferP, (NativeContainer*) sourceP);
     }
 
     [SpecialName]
-    public static unsafe void Destroy(NativeBuffer* c)
+    public static unsafe void Destroy(NativeBuffer* bufferP)
     {
-      NativeModule.DestroyContainer((NativeContainer*) c);
+      NativeModule.DestroyContainer((NativeContainer*) bufferP);
     }
   }
 
@@ -31,7 +31,7 @@ namespace std
   internal struct NativeRecord
   {
     [SpecialName]
-    public static unsafe void CopyRecord(NativeRecord* c, NativeRecord* s)
+    public static unsafe void CopyRecord(NativeRecord* recordP, NativeRecord* sourceP)
     {
     }
   }
@@ -40,7 +40,7 @@ namespace std
   internal struct NativeSlot
   {
     [SpecialName]
-    public static unsafe void CopySlot(NativeSlot* c, NativeSlot* s)
+    public static unsafe void CopySlot(NativeSlot* slotP, NativeSlot* sourceP)
     {
     }
   }
@@ -49,7 +49,7 @@ namespace std
   internal struct NativeValue
   {
     [SpecialName]
-    public static unsafe void CopyValue(NativeValue* c, NativeValue* s)
+    public static unsafe void CopyValue(NativeValue* valueP, NativeValue* sourceP)
     {
     }
   }
@@ -69,19 +69,19 @@ namespace CalviNix
     public unsafe PSTMAPIAssetFolder(IMAPISession* mapiSession, IMAPIFolder* mapiFolder, string folderName, AssetFolderType folderType, IAssetStore ownerStore, AssetFolderBase parentFolder)
       : base(0, folderName, (string) null, ownerStore, parentFolder)
     {
-      // The flag stays false if an assignment throws, so the finally disposes the partly built
-      // base before the exception leaves the constructor.
-      bool flag = false;
+      // bCanFinalize stays false if an assignment throws, so the finally disposes the partly
+      // built base before the exception leaves the constructor.
+      bool bCanFinalize = false;
       try
       {
         this._folderType = folderType;
         this._mapiFolderP = mapiFolder;
         this._mapiSessionP = mapiSession;
-        flag = true;
+        bCanFinalize = true;
       }
       finally
       {
-        if (!flag)
+        if (!bCanFinalize)
           base.Dispose(true);
       }
     }
@@ -101,11 +101,11 @@ namespace CalviNix
     }
 
     [HandleProcessCorruptedStateExceptions]
-    protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool c)
+    protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool bDisposing)
     {
       // On explicit disposal the folder is released first and the base dispose always follows,
       // even if ReleaseFolder throws.
-      if (c)
+      if (bDisposing)
       {
         try
         {
@@ -143,9 +143,9 @@ namespace CalviNix
     /// releases the MAPI folder.
     /// </summary>
     [HandleProcessCorruptedStateExceptions]
-    protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool c)
+    protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool bDisposing)
     {
-      if (c)
+      if (bDisposing)
       {
         try
         {
