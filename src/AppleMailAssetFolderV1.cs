@@ -88,8 +88,7 @@ namespace CalviNix
             // NullReferenceException.
             if (_messageFolderEnumerator == null)
             {
-                IEnumerator<string> e = _messageFolderPaths.GetEnumerator();
-                _messageFolderEnumerator = e;
+                _messageFolderEnumerator = _messageFolderPaths.GetEnumerator();
             }
 
             // Both enumerators persist between calls, so each call resumes where the previous one
@@ -142,8 +141,7 @@ namespace CalviNix
 
                 // Each message is one unit, so the units of a full query add up to the count
                 // PrepareContent made. The caller owns the result.
-                IAssetQueryResult result = new AssetQueryResult(new EMLEmailAsset(filePath), 1L);
-                return result;
+                return new AssetQueryResult(new EMLEmailAsset(filePath), 1L);
             }
 
             // Both enumerators are now null, so the next call starts again at the first folder

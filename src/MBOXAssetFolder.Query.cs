@@ -89,7 +89,7 @@ namespace CalviNix
             if (p != null)
             {
                 std.fstream.close(p);
-                NativeModule.delete((void*)p);
+                NativeModule.delete(p);
             }
             _mboxFileStreamP = null;
             _mboxFileOpened = false;

@@ -24,7 +24,7 @@ namespace CalviNix
             if (emailP != null)
             {
                 CkEmail.Destroy(emailP);
-                NativeModule.delete((void*)emailP);
+                NativeModule.delete(emailP);
             }
             this._emailP = null;
             this._details = null;

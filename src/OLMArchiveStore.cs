@@ -28,27 +28,22 @@ namespace CalviNix
         unsafe private void DisposeAll()
         {
             //delete the archive
-            OLMArchiveEntry* p;
-            p = _rootOLMArchiveEntryP;
-            if (p != null)
+            if (_rootOLMArchiveEntryP != null)
             {
-                OLMArchiveEntry* assetHandle = p;
                 // Freed through the archive routine before its memory is released. Nulling the
                 // field makes a repeated Dispose skip it.
-                NativeModule.olm_archive_free(assetHandle);
-                NativeModule.delete((void*)assetHandle);
+                NativeModule.olm_archive_free(_rootOLMArchiveEntryP);
+                NativeModule.delete(_rootOLMArchiveEntryP);
                 _rootOLMArchiveEntryP = null;
             }
 
             //delete the file
-            OLMFileProxy* q = _olmFileProxyP;
-            if (q != null)
+            if (_olmFileProxyP != null)
             {
-                OLMFileProxy* assetHandle = q;
                 // The file is closed before its proxy memory is released, and the field is nulled
                 // for the same reason.
-                NativeModule.olm_close_assets_file(assetHandle);
-                NativeModule.delete((void*)assetHandle);
+                NativeModule.olm_close_assets_file(_olmFileProxyP);
+                NativeModule.delete(_olmFileProxyP);
                 _olmFileProxyP = null;
             }
         }

@@ -22,7 +22,7 @@ namespace CalviNix
             if (appointment != null)
             {
                 NativeModule.DestroyAppointment(appointment);
-                NativeModule.delete((void*)appointment);
+                NativeModule.delete(appointment);
             }
             // Nulling the pointer keeps a second Dispose from freeing the same appointment again.
             this._appointmentP = null;

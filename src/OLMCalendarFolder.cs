@@ -28,7 +28,7 @@ namespace CalviNix
                 // The document's destructor runs before its memory is released, so the memory the
                 // document allocated is released too.
                 NativeModule.pugi_xml_document___pugi_xml_document(xdP);
-                NativeModule.delete((void*)xdP);
+                NativeModule.delete(xdP);
             }
             _calendarXMLDocumentP = null;
 

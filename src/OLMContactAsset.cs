@@ -26,14 +26,12 @@ namespace CalviNix
         private unsafe void DisposeExclusives()
         {
             //delete my contact impl instance
-            OLMContact* p = _contactImpP; ;
-            if (p != null)
+            if (_contactImpP != null)
             {
-                OLMContact* olmContactP = p;
                 // The contact's own cleanup runs before its memory is released, so
                 // olm_delete_contact never receives a freed pointer.
-                NativeModule.olm_delete_contact(olmContactP);
-                NativeModule.delete((void*)olmContactP);
+                NativeModule.olm_delete_contact(_contactImpP);
+                NativeModule.delete(_contactImpP);
             }
             // Nulled so a second Dispose finds nothing to release and the contact is never freed
             // twice.
@@ -54,9 +52,7 @@ namespace CalviNix
         [return: MarshalAs(UnmanagedType.U1)]
         public override unsafe bool ConvertToVCF(NativeByteStream* vcfStream)
         {
-            bool bRet = false;
-
-            return bRet;
+            return false;
         }
 
 

@@ -29,7 +29,7 @@ namespace CalviNix
                 // The document's destructor runs first, releasing what the document allocated, and
                 // only then is the object's own memory freed.
                 NativeModule.pugi_xml_document___pugi_xml_document(xdP);
-                NativeModule.delete((void*)xdP);
+                NativeModule.delete(xdP);
             }
             _contactsXMLDocumentP = null;
             

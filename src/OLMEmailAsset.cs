@@ -25,14 +25,12 @@ namespace CalviNix
         private unsafe void DisposeExclusives()
         {
             //delete my email impl instance
-            OLMEmailMessage* p = _emailP; ;
-            if (p != null)
+            if (_emailP != null)
             {
-                OLMEmailMessage* olmEmailP = p;
                 // The message's own cleanup runs before its memory is released, so
                 // olm_delete_message never receives a freed pointer.
-                NativeModule.olm_delete_message(olmEmailP);
-                NativeModule.delete((void*)olmEmailP);
+                NativeModule.olm_delete_message(_emailP);
+                NativeModule.delete(_emailP);
             }
             // Nulled so a second Dispose skips the release and the message is never freed twice;
             // _details is dropped with it.

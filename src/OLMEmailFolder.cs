@@ -36,10 +36,10 @@ namespace CalviNix
 
         private unsafe void ReleaseData()
         {
-            NativeModule.delete((void*) this._dataP);
+            NativeModule.delete(this._dataP);
             // Cleared after deletion so a repeated release hands null to delete rather than
             // freeing the same block twice.
-            this._dataP = (OLMEmailFolderData*) null;
+            this._dataP = null;
         }
 
         [HandleProcessCorruptedStateExceptions]

@@ -11,9 +11,9 @@ namespace CalviNix
       if (folderP != null)
       {
         folderP->Release();
-        NativeModule.delete((void*) folderP);
+        NativeModule.delete(folderP);
       }
-      this._mapiFolderP = (IMAPIFolder*) null;
+      this._mapiFolderP = null;
     }
   }
 }

@@ -67,7 +67,7 @@ namespace CalviNix
     /// references to them.
     /// </summary>
     public unsafe PSTMAPIAssetFolder(IMAPISession* mapiSession, IMAPIFolder* mapiFolder, string folderName, AssetFolderType folderType, IAssetStore ownerStore, AssetFolderBase parentFolder)
-      : base(0, folderName, (string) null, ownerStore, parentFolder)
+      : base(0, folderName, null, ownerStore, parentFolder)
     {
       // bCanFinalize stays false if an assignment throws, so the finally disposes the partly
       // built base before the exception leaves the constructor.
@@ -94,7 +94,7 @@ namespace CalviNix
     /// <summary>
     /// Always null, so callers must treat this folder as yielding no query results.
     /// </summary>
-    public override IAssetQueryResult QueryAsset() => (IAssetQueryResult) null;
+    public override IAssetQueryResult QueryAsset() => null;
 
     public override void ResetQuery()
     {

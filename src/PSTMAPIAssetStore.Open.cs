@@ -59,7 +59,7 @@ namespace CalviNix
 			if(storeP != null)
 			{
 				storeP->Release();
-				NativeModule.delete((void*)storeP);
+				NativeModule.delete(storeP);
 			}
 			_messageStoreP = null;
 
@@ -67,7 +67,7 @@ namespace CalviNix
 			if(sessionP != null)
 			{
 				sessionP->Release();
-				NativeModule.delete((void*)sessionP);
+				NativeModule.delete(sessionP);
 			}
 			_mapiSessionP = null;
 		}
